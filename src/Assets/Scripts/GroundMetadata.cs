@@ -1,0 +1,11 @@
+namespace AssemblyCSharp
+{
+	public class GroundMetadata
+	{
+		public bool hasItem { get; set;}
+		
+		public GroundMetadata ()
+		{
+		}
+	}
+}

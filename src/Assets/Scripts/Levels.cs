@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace AssemblyCSharp
+{
+	public class Levels
+	{
+		public static List<List<Level>> getAllLevels() {
+			if (levels == null) {
+				createLevels();
+			}
+			return levels;
+		}
+
+		public static List<Level> getLevelOne() {
+			if (levels == null) {
+				createLevels();
+			}
+
+			return levels[0];
+		}
+
+		static List<List<Level>> levels;
+		public Levels ()
+		{
+		}
+
+		static void createLevels() {
+			levels = new List<List<Level>>();
+			for (int c = 1; c <= 3; c++) {
+				levels.Add(loadLevel(c));
+			}
+
+			List<Level> list1 = levels[levels.Count - 1];
+			list1[list1.Count - 1].isEndGame = true;
+		}
+
+		static void processLevel(List<Level> levels) {
+			int bgNum = 0;
+			int index = 0;
+			foreach (Level level in levels) {
+				if (index == 0) {
+					level.PlatformLocations = new List<ItemLocation>();
+					level.PlatformLocations.Add(new ItemLocation(0, 0));
+				}
+
+				if (index == levels.Count - 1) {
+					level.isEnd = true;
+				}
+
+				if (shouldBreakAfterComplete(level)) {
+					level.breakAfterComplete = true;
+				}
+
+				level.bgPrefabType = bgNum;
+				if (!level.isEnd) {
+					level.musicIndex = bgNum;
+				}
+
+				if (level.breakAfterComplete) {
+					bgNum++;
+				}
+
+				index++;
+			}
+		}
+
+		static bool shouldBreakAfterComplete(Level l) {
+			return l.name.Contains("D") || l.name.Contains("I") || l.name.Contains("N") || l.name.Contains("S");
+		}
+
+		static List<Level> loadLevel(int levelNum) {
+			string str = FileUtil.readFile("Levels/level" + levelNum);
+			string[] strList = str.Split(new string[] { "\n\n" }, StringSplitOptions.None);
+			List<Level> returnList = new List<Level>();
+			foreach (string s in strList) {
+				if (s.StartsWith("#")) {
+					//comment
+				} else {
+					returnList.Add(parseLetterGroup(s));
+				}
+			}
+			processLevel(returnList);
+			moveTestLevelFirst(returnList);
+			return returnList;
+		}
+
+
+		static void moveTestLevelFirst(List<Level> list) {
+			for (int i = 0; i < list.Count; i++) {
+				Level l = list[i];
+				if (l.name.StartsWith("--")) {
+					l.name = l.name.Substring(2);
+					list.RemoveRange(0, i);
+					return;
+				}
+			}
+		}
+
+
+		static Level parseLetterGroup(string str) {
+			
+			string[] lines = str.Split(new string[] {"\n"}, StringSplitOptions.None);
+			
+
+			Level l = new Level();
+
+			l.RockLocations = new List<ItemLocation>();
+			l.HoleLocations = new List<ItemLocation>();
+			l.MonsterInHoleLocations = new List<ItemLocation>();
+			l.UfoLocations = new List<ItemLocation>();
+			l.HovercarLocations = new List<ItemLocation>();
+			l.BoulderLocations = new List<ItemLocation>();
+			l.MeteorLocations = new List<ItemLocation>();
+			l.TankLocations = new List<ItemLocation>();
+			l.MineLocations = new List<ItemLocation>();
+			l.TutorialLocations = new List<ItemLocation>();
+
+			int lineNum = 0;
+			bool isTouch = PlatformUtil.isTouchDevice();
+
+			foreach (string s in lines) {
+				string s1 = s.Trim();
+				if (lineNum == 0) {
+					//first line is name
+					l.name = s1;
+				} else {
+
+					if (!s1.StartsWith("#")) {
+						string[] lineComponents = s1.Split(new string[] {" "}, StringSplitOptions.None);
+						string locationString = lineComponents[0];
+
+						//skip locations marked with a * on touch devices
+						if (isTouch && locationString.StartsWith("*")) {
+							//don't create 
+						} else {
+							if (locationString.StartsWith("*")) {
+								locationString = locationString.Substring(1);
+							}
+
+							int time = Int32.Parse(locationString);
+							string type = lineComponents[1];
+							if (lineNum == lines.Length - 1) {
+								//last time in level
+								//make last location 10 seconds after the last platform, whatever it is
+								l.minNumTiles = time + 10;
+							}
+							if (type.Equals("hole")) {
+								l.HoleLocations.Add(new ItemLocation(time));
+							} else if (type.Equals("mhole")) {
+								l.HoleLocations.Add(new ItemLocation(time));
+								l.MonsterInHoleLocations.Add(new ItemLocation(time));
+							} else if (type.Equals("mine")) {
+								float fuseTime = 0;
+								if (lineComponents.Length > 2) {
+									fuseTime = float.Parse(lineComponents[2]);
+								}
+								l.MineLocations.Add(new ItemLocation(time, -1, fuseTime));
+							} else if (type.Equals("tank")) {
+								l.TankLocations.Add(new ItemLocation(time));
+							} else if (type.Equals("car")) {
+								l.HovercarLocations.Add(new ItemLocation(time));
+							} else if (type.Equals("boulder")) {
+								int num = 0;
+								if (lineComponents.Length > 2) {
+									num = Int32.Parse(lineComponents[2]);
+								}
+								l.BoulderLocations.Add(new ItemLocation(time, num));
+							} else if (type.Equals("meteor")) {
+								int xOffset = 0;
+								int timeToFall = 5;
+								if (lineComponents.Length > 2) {
+									xOffset = Int32.Parse(lineComponents[2]);
+								}
+								if (lineComponents.Length > 3) {
+									timeToFall = Int32.Parse(lineComponents[3]);
+								}
+								l.MeteorLocations.Add(new MeteorLocation(time, xOffset, timeToFall));
+
+							} else if (type.Equals("tutorial")) {
+								int yOffset = 0;
+								float scale = 0;
+								if (lineComponents.Length > 2) {
+									yOffset = Int32.Parse(lineComponents[2]);
+								}
+
+								if (lineComponents.Length > 3) {
+									scale = float.Parse(lineComponents[3]);
+								}
+								
+								l.TutorialLocations.Add(new TutorialLocation(time, yOffset, scale));
+							} else if (type.Equals("rock")) {
+								int xOffset = 0;
+								if (lineComponents.Length > 2) {
+									xOffset = Int32.Parse(lineComponents[2]);
+								}
+								float scale = 0;
+								if (lineComponents.Length > 3) {
+									scale = float.Parse(lineComponents[3]);
+								}
+								l.RockLocations.Add(new ItemLocation(time, xOffset, scale));
+							} else if (type.Equals("ufo")) {
+								int goLeft = Int32.Parse(lineComponents[2]);
+								int movementIndex = Int32.Parse(lineComponents[3]);
+								List<UFOMovementPattern[]> allPatterns = UFOMovementPattern.getAllPatterns();
+								UFOMovementPattern[] pattern = (allPatterns.Count > movementIndex ? allPatterns[movementIndex] : allPatterns[0]);
+								float scale = 0;
+								if (lineComponents.Length > 4) {
+									scale = float.Parse(lineComponents[4]);
+								}
+								int numBullets = 3;
+								if (lineComponents.Length > 5) {
+									numBullets = Int32.Parse(lineComponents[5]);
+								}
+								l.UfoLocations.Add(new UFOLocation(time, goLeft, numBullets, pattern, scale));
+							}
+						}
+					}
+				} 
+
+				lineNum++;
+			}
+
+			return l;
+		}
+	}
+}
