@@ -41,7 +41,7 @@ public class TopPanel : MonoBehaviour, INotificationObserver
 		refreshScoreText();
 		NotificationCenter.getInstance().subscribe(NotificationCenter.LEVEL_CHANGED, this);
 		NotificationCenter.getInstance().subscribe(NotificationCenter.SCORE_CHANGED, this);
-		NotificationCenter.getInstance().subscribe(NotificationCenter.LIFE_ADDED, this);
+		NotificationCenter.getInstance().subscribe(NotificationCenter.LIVES_CHANGED, this);
 		NotificationCenter.getInstance().subscribe(NotificationCenter.INFINITE_LIVES_CHANGED, this);
 	}
 	

@@ -1,0 +1,9 @@
+using System.Collections;
+
+namespace AssemblyCSharp
+{
+	public interface INotificationObserver
+	{
+		void notificationPosted(string name, IDictionary args);
+	}
+}

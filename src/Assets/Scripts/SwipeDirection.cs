@@ -1,0 +1,11 @@
+namespace AssemblyCSharp
+{
+	public enum SwipeDirection
+	{
+		NONE = 0,
+		UP = 1,
+		DOWN = 2,
+		LEFT = 3,
+		RIGHT = 4
+	}
+}

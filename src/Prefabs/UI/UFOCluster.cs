@@ -1,0 +1,10 @@
+namespace AssemblyCSharp
+{
+	public class UFOCluster
+	{
+		public UFOCluster()
+		{
+
+		}
+	}
+}
