@@ -64,14 +64,11 @@ namespace UnityEngine
 		// stand-in only: empties the scene and puts the engine back as at start
 		public static void Reset()
 		{
-			foreach (GameObject go in objects) {
-				go.destroyed = true;
-			}
+			built = null;
+			destroyScene();
 			objects.Clear();
-			toDestroy.Clear();
 			invocations.Clear();
 			routines.Clear();
-			built = null;
 			frame = 0;
 			Physics2DWorld.reset();
 			Time.reset();

@@ -93,7 +93,7 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		public bool isOn;
+		public bool isOn = true;
 	}
 
 	public class CanvasScaler : UIBehaviour

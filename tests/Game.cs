@@ -1,5 +1,8 @@
 // Test helper: starts the game from StartScene through the example host, as a fresh program start.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Linq;
 using AssemblyCSharp;
@@ -23,13 +26,43 @@ public class Game
 			File.Delete(game.prefs);
 		}
 		PlayerPrefs.SetPath(game.prefs);
-		foreach (Type t in typeof(MainMenu).Assembly.GetTypes()) {
-			if (t.TypeInitializer != null && !t.ContainsGenericParameters) {
-				t.TypeInitializer.Invoke(null, null);
-			}
-		}
+		EngineLoop.Reset();
+		resetStatics();
 		game.host = new Host(game.output, game.prefs);
 		return game;
+	}
+
+	static Dictionary<FieldInfo, object> initial;
+
+	// puts the game's static fields back as at program start, with new singletons
+	static void resetStatics()
+	{
+		Assembly assembly = typeof(MainMenu).Assembly;
+		if (initial == null) {
+			initial = new Dictionary<FieldInfo, object>();
+			foreach (Type t in assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+					if (!f.IsLiteral && !f.IsInitOnly) {
+						initial[f] = f.GetValue(null);
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> field in initial) {
+			object value = field.Value;
+			if (value != null && value.GetType().Assembly == assembly && value.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) {
+				value = Activator.CreateInstance(value.GetType(), true);
+			}
+			field.Key.SetValue(null, value);
+		}
+	}
+
+	// a new game from the main menu, run until the stage-start pause is over
+	public static Game newGame(string prefs = null)
+	{
+		Game game = start(prefs).run("click MainMenu.newGameClick");
+		return game.until(() => !Pauser.getInstance().isPaused());
 	}
 
 	public Game run(params string[] commands)
@@ -69,5 +102,16 @@ public class Game
 		}
 		Assert.Fail("condition not met in " + limit + " frames\n" + text);
 		return this;
+	}
+}
+
+public static class Prefs
+{
+	// a prefs file as a previous run of the program left it
+	public static string file(params string[] entries)
+	{
+		string path = Path.GetTempFileName();
+		File.WriteAllLines(path, entries.Select(e => (e.Split('=')[1].All(char.IsDigit) ? "i\t" : "s\t") + e.Replace('=', '\t')));
+		return path;
 	}
 }
