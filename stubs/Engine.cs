@@ -74,8 +74,6 @@ namespace UnityEngine
 			Time.reset();
 			Input.reset();
 			Application.reset();
-			Screen.SetResolution(1024, 768, true);
-			Screen.SetDpi(96);
 			Random.seed = 0;
 			PlayerPrefs.SetPath(null);
 		}

@@ -35,7 +35,7 @@ public class Game
 	static Dictionary<FieldInfo, object> initial;
 
 	// puts the game's static fields back as at program start, with new singletons
-	static void resetStatics()
+	public static void resetStatics()
 	{
 		Assembly assembly = typeof(MainMenu).Assembly;
 		if (initial == null) {
