@@ -9,12 +9,7 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 		}
-
-		public int width { get; private set; }
-		public int height { get; private set; }
 	}
 
 	public class Sprite : Object

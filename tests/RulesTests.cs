@@ -189,7 +189,9 @@ public class RulesTests : INotificationObserver
 		g.frames(2);
 		UFO[] ufos = Object.FindObjectsOfType(typeof(UFO)).Cast<UFO>().OrderBy(u => u.name).ToArray();
 		Assert.Equal(3, ufos.Length);
-		Assert.Equal(new[] { UFOMovementPattern.FROM_TOP, UFOMovementPattern.FROM_LEFT, UFOMovementPattern.FROM_TOP }, ufos.Select(u => u.movementPattern));
+		Assert.Equal(new[] { -1f, 0, -1 }, ufos.Select(u => u.movementPattern.startVector.y));
+		Assert.True(ufos[0].transform.position.y > ScreenUtil.getTopScreenPointY());
+		Assert.True(ufos[1].transform.position.x < ScreenUtil.getLeftmostScreenPointX());
 		Assert.All(ufos, u => Assert.Equal(5, u.timeUntilDone));
 		Assert.Equal(1, ObjectPools.getPool("ufo0trigger").size());
 		Assert.False(triggerObj.activeSelf);

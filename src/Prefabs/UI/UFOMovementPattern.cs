@@ -5,13 +5,13 @@ namespace AssemblyCSharp
 {
 	public class UFOMovementPattern
 	{
-		public static UFOMovementPattern FROM_TOP = new UFOMovementPattern(new Vector3(0, -1, 0), 0.05f);
-		public static UFOMovementPattern FROM_LEFT = new UFOMovementPattern(new Vector3(1, 0, 0), 0.05f);
+		private static UFOMovementPattern FROM_TOP = new UFOMovementPattern(new Vector3(0, -1, 0), 0.05f);
+		private static UFOMovementPattern FROM_LEFT = new UFOMovementPattern(new Vector3(1, 0, 0), 0.05f);
 
 		public Vector3 startVector { get; set; }
 		public float speed { get; set; }
 
-		public UFOMovementPattern(Vector3 startVector, float speed)
+		private UFOMovementPattern(Vector3 startVector, float speed)
 		{
 			this.startVector = startVector;
 			this.speed = speed;
