@@ -82,20 +82,22 @@ public class PlayTests
 		g.until(() => !Pauser.getInstance().isPaused());
 		Game.find<PlayerMovement>().godMode = true;
 		HashSet<string> seen = new HashSet<string>();
-		g.run("press F").until(() => {
+		g.until(() => {
 			foreach (Transform t in Object.FindObjectsOfType(typeof(Transform))) {
 				seen.Add(t.gameObject.tag);
 			}
+			// fire at the boulder and the first wave, then leave the hole-making UFOs from letter C on
+			Input.SetKey(KeyCode.F, LevelManager.getInstance().curLevel.name.CompareTo("C") < 0);
 			return Game.find<MidStagePanel>() != null;
 		});
-		Assert.Superset(new HashSet<string> { "Boulder", "UFO", "Rock", "Hovercar", "MonsterInHole", "Meteor", "Mine", "Ground" }, seen);
-		Assert.True(ScoreManager.getInstance().score >= 25 * 3 + 10 + 100);
+		Assert.Superset(new HashSet<string> { "Boulder", "UFO", "UFOBullet", "Rock", "Hovercar", "MonsterInHole", "Meteor", "Mine" }, seen);
+		Assert.Contains(SoundPlayer.getInstance().groundHoleExplodeClip, Game.find<SoundPlayer>().audio.oneShots);
+		Assert.True(ScoreManager.getInstance().score >= 25 + 10);
 		Assert.Contains("MidStageText: Reached Level 2-E", g.text);
 
 		g.run("release F", "click MidStagePanel.continuePressed").until(() => Game.find<Tank>() != null);
 		Game.find<PlayerMovement>().godMode = true;
 		g.until(() => Game.find<TankBullet>() != null);
-		g.until(() => Game.find<UFOBulletHoleCreator>() != null);
 	}
 
 	[Fact]
