@@ -75,7 +75,7 @@ public class Host
 		Scenes.Wiring wiring = Scenes.wirings.FirstOrDefault(w => w.className == parts[0] && w.method == parts[1]
 			&& (arg == null || w.arg == arg) && w.control.gameObject.activeInHierarchy && w.control.interactable);
 		if (wiring == null) {
-			output.WriteLine("refused: no visible control calls " + target + (arg == null ? "" : " " + arg));
+			output.WriteLine("refused: no visible, enabled control calls " + target + (arg == null ? "" : " " + arg));
 			return;
 		}
 		if (wiring.target == null) {

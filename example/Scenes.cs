@@ -282,7 +282,7 @@ public static class Scenes
 		movement.congratsPanel = ui("CongratsPanel", canvas, false);
 		text("CongratsTitle", movement.congratsPanel, "Congratulations! You finished the game.");
 		movement.congratsPanelScore = text("CongratsScore", movement.congratsPanel, "");
-		button("CongratsMainMenu", movement.congratsPanel, "Main Menu", gameOver, "mainMenu");
+		button("CongratsMainMenu", movement.congratsPanel, "Main Menu", movement.congratsPanel.AddComponent<GameOverPanel>(), "mainMenu");
 		movement.midStagePanel = ui("MidStagePanel", canvas, false);
 		MidStagePanel midStage = movement.midStagePanel.AddComponent<MidStagePanel>();
 		movement.midStagePanelText = text("MidStageText", movement.midStagePanel, "");
