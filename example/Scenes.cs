@@ -105,6 +105,7 @@ public static class Scenes
 		return go;
 	}
 
+	// target null: a level button, whose listener MainMenu adds itself
 	static void wire(Selectable control, MonoBehaviour target, string method, string arg = null)
 	{
 		string className = target != null ? target.GetType().Name : "MainMenu";

@@ -386,7 +386,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
 	}
 
 	public class YieldInstruction
