@@ -25,8 +25,8 @@ public class Game
 		if (prefs == null) {
 			File.Delete(game.prefs);
 		}
-		PlayerPrefs.SetPath(game.prefs);
 		EngineLoop.Reset();
+		PlayerPrefs.SetPath(game.prefs);
 		resetStatics();
 		game.host = new Host(game.output, game.prefs);
 		return game;

@@ -145,11 +145,8 @@ public class MenuTests
 		Assert.Contains("JumpKey: Up Arrow", g.text);
 		Assert.Equal(KeyCode.Space, ControlsManager.getInstance().shootKey);
 
-		g = Game.newGame(g.prefs);
-		GameObject car = Game.tagged("CarBody");
-		float y = car.transform.position.y;
-		g.run("tap UpArrow").frames(5);
-		Assert.True(car.transform.position.y > y + 0.3f);
+		g = Game.newGame(g.prefs).run("tap Space");
+		Assert.NotNull(Game.find<HorizontalBullet>());
 		g.until(() => g.text.Contains("Press <color=#F982FF>Up Arrow</color> to jump"));
 	}
 

@@ -140,6 +140,7 @@ public class PlayTests
 		g.run("click MidStagePanel.continuePressed").frames(20);
 		Assert.Equal("1-E", LevelManager.getInstance().getStageAndLevelString());
 		Assert.False(Pauser.getInstance().isPaused());
+		Assert.Same(Game.find<MusicPlayer>().musicClips[1], Game.find<MusicPlayer>().audio.clip);
 
 		Game.find<PlayerMovement>().godMode = true;
 		g.until(() => Game.find<MidStagePanel>() != null);
