@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics, plain: a body moves by its velocity, forces add to velocity,
-// colliders are boxes around their objects and send enter events once per touching pair. No gravity
-// and no collision response; joints only hold their values. Written for this project; not Unity's code.
+// colliders are boxes around their objects and send enter events once per touching pair. No gravity;
+// a body whose solid collider runs into another solid one stops, nothing bounces; joints only hold
+// their values. Written for this project; not Unity's code.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -128,6 +129,15 @@ namespace UnityEngine
 			return null;
 		}
 
+		// a body stops when its own solid collider runs into another one (there is no bounce)
+		static void stop(Collider2D c)
+		{
+			Rigidbody2D rb = c.go.GetComponent<Rigidbody2D>();
+			if (rb != null && !rb.isKinematic) {
+				rb.velocity = Vector2.zero;
+			}
+		}
+
 		static bool live(Collider2D c)
 		{
 			return !c.destroyed && c.enabled && c.go.activeInHierarchy;
@@ -176,6 +186,8 @@ namespace UnityEngine
 					a.go.SendMessage("OnTriggerEnter2D", b);
 					b.go.SendMessage("OnTriggerEnter2D", a);
 				} else {
+					stop(a);
+					stop(b);
 					a.go.SendMessage("OnCollisionEnter2D", new Collision2D(b));
 					b.go.SendMessage("OnCollisionEnter2D", new Collision2D(a));
 				}

@@ -105,7 +105,8 @@ public class PlayTests
 	{
 		Game g = Game.newGame();
 		ScoreManager.getInstance().score = 80;
-		g.until(() => LifeManager.getInstance().dead);
+		g.run("tap UpArrow").until(() => LifeManager.getInstance().dead);
+		Assert.True(Game.find<PlayerMovement>().inHole);
 		g.until(() => LifeManager.getInstance().exploded, 20);
 		Assert.False(car.renderer.enabled);
 		Assert.Equal(30, ScoreManager.getInstance().score);
