@@ -70,7 +70,7 @@ public class Host
 	// as the scene's control would: only a visible, enabled control that calls the method
 	void click(string target, string arg)
 	{
-		string[] parts = target.Split('.');
+		string[] parts = (target + ".").Split('.');
 		Scenes.wirings.RemoveAll(w => !w.control);
 		Scenes.Wiring wiring = Scenes.wirings.FirstOrDefault(w => w.className == parts[0] && w.method == parts[1]
 			&& (arg == null || w.arg == arg) && w.control.gameObject.activeInHierarchy && w.control.interactable);
@@ -89,9 +89,10 @@ public class Host
 	void toggle(string target)
 	{
 		string[] parts = target.Split('.');
-		Type type = typeof(MainMenu).Assembly.GetTypes().First(t => t.Name == parts[0]);
-		Toggle t = UnityEngine.Object.FindObjectsOfType(type)
-			.Select(c => type.GetField(parts[1]).GetValue(c) as Toggle)
+		Type type = typeof(MainMenu).Assembly.GetTypes().FirstOrDefault(x => x.Name == parts[0]);
+		FieldInfo field = type == null || parts.Length < 2 ? null : type.GetField(parts[1]);
+		Toggle t = field == null ? null : UnityEngine.Object.FindObjectsOfType(type)
+			.Select(c => field.GetValue(c) as Toggle)
 			.FirstOrDefault(x => x != null && x.gameObject.activeInHierarchy);
 		if (t == null) {
 			output.WriteLine("refused: no visible toggle " + target);

@@ -1,6 +1,6 @@
 namespace AssemblyCSharp
 {
-	// a group of UFOs flying together; ObjectPools keeps a pool of them
+	// ObjectPools keeps a pool of these
 	public class UFOCluster
 	{
 	}
