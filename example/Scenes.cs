@@ -318,9 +318,9 @@ public static class Scenes
 
 		GameObject tankBullet = prefab(spriteObj("TankBullet", null, "TankBullet", 16, 8));
 		box(tankBullet, 0.16f, 0.08f);
-		tankBullet.AddComponent<Rigidbody2D>();
+		tankBullet.AddComponent<Rigidbody2D>().gravityScale = 0;
 		TankBullet tankBulletScript = pooled<TankBullet>(tankBullet, ObjectPools.TANK_BULLET);
-		tankBulletScript.bulletForce = 0.08f;
+		tankBulletScript.bulletForce = 0.16f;
 		tankBulletScript.destroyParticlePrefabs = hits;
 		tankBullet.AddComponent<DestroyWhenOffScreen>();
 
@@ -337,9 +337,10 @@ public static class Scenes
 		monster.AddComponent<Rigidbody2D>().isKinematic = true;
 		pooled<MonsterInHole>(monster, "monster").destroyParticlePrefabs = explosions;
 
-		GameObject platform = prefab(make("Platform", null));
+		GameObject platform = make("Platform", null);
 		platform.AddComponent<Platform>();
 		spriteObj("Plank", platform, "Untagged", 200, 20);
+		prefab(platform);
 
 		GameObject tutorialTrigger = prefab(make("TutorialTrigger", null, "TutorialTrigger"));
 		box(tutorialTrigger, 0.1f, 20);
@@ -349,7 +350,7 @@ public static class Scenes
 		GameObject ufoHoleBullet = prefab(spriteObj("UFOHoleBullet", null, "UFOBullet", 12, 12));
 		foreach (GameObject bullet in new GameObject[] { ufoBullet, ufoHoleBullet }) {
 			box(bullet, 0.12f, 0.12f);
-			bullet.AddComponent<Rigidbody2D>();
+			bullet.AddComponent<Rigidbody2D>().gravityScale = 0;
 			bullet.AddComponent<AudioSource>().clip = clip("ufoBullet", 1);
 			bullet.AddComponent<DestroyWhenOffScreen>();
 		}
@@ -399,12 +400,12 @@ public static class Scenes
 
 		GameObject horizBullet = prefab(spriteObj("HorizontalBullet", null, "Bullet", 20, 8));
 		box(horizBullet, 0.2f, 0.08f);
-		horizBullet.AddComponent<Rigidbody2D>();
+		horizBullet.AddComponent<Rigidbody2D>().gravityScale = 0;
 		pooled<HorizontalBullet>(horizBullet, ObjectPools.HORIZ_BULLET).bulletForce = 0.2f;
 
 		GameObject vertBullet = prefab(spriteObj("VerticalBullet", null, "VertBullet", 8, 20));
 		box(vertBullet, 0.08f, 0.2f);
-		vertBullet.AddComponent<Rigidbody2D>();
+		vertBullet.AddComponent<Rigidbody2D>().gravityScale = 0;
 		pooled<VerticalBullet>(vertBullet, ObjectPools.VERT_BULLET).bulletForce = 0.25f;
 
 		// ground tiles: the top edge is the road; a hole's trigger box reaches up to the wheels
@@ -422,7 +423,7 @@ public static class Scenes
 		}
 
 		GameObject ground = make("Ground", null, "GroundParent");
-		ground.AddComponent<Rigidbody2D>();
+		ground.AddComponent<Rigidbody2D>().gravityScale = 0;
 		LevelGenerator generator = ground.AddComponent<LevelGenerator>();
 		generator.groundPrefabs = grounds;
 		generator.groundHolePrefabs = holes;
@@ -442,7 +443,7 @@ public static class Scenes
 		generator.scoreTriggerPrefab = scoreTrigger;
 
 		GameObject background = make("Background", null);
-		background.AddComponent<Rigidbody2D>();
+		background.AddComponent<Rigidbody2D>().gravityScale = 0;
 		BgGenerator bg = background.AddComponent<BgGenerator>();
 		bg.bgSpeed = 1;
 		bg.bgStartY = 3;
@@ -450,11 +451,12 @@ public static class Scenes
 		bg.bgPrefabs1 = new GameObject[] { prefab(spriteObj("Craters", null, "Untagged", 512, 300)) };
 		bg.bgPrefabs2 = new GameObject[] { prefab(spriteObj("Mountains", null, "Untagged", 512, 300)) };
 
-		// the car: a body and three wheels on slider joints
+		// the car: a body and three wheels on slider joints; the body does not fall by gravity, PlayerMovement
+		// gives it its own (carGravity)
 		movement.carBody = spriteObj("CarBody", player, "CarBody", 120, 50);
 		movement.carBody.transform.localPosition = new Vector3(0, 0.1f, 0);
 		box(movement.carBody, 1.2f, 0.5f, false);
-		movement.carBody.AddComponent<Rigidbody2D>();
+		movement.carBody.AddComponent<Rigidbody2D>().gravityScale = 0;
 		movement.carBody.AddComponent<SliderJoint2D>();
 		movement.carBody.AddComponent<CarBody>().bodySprites = new Sprite[] { sprite(120, 50), sprite(120, 50) };
 		movement.wheels = new GameObject[3];

@@ -1,7 +1,7 @@
 // Stand-in for Unity's 2D physics, plain: a body moves by its velocity, forces add to velocity,
-// colliders are boxes around their objects and send enter events once per touching pair. No gravity;
-// a body whose solid collider runs into another solid one stops, nothing bounces; joints only hold
-// their values. Written for this project; not Unity's code.
+// colliders are boxes around their objects and send enter events once per touching pair. A body falls
+// by gravity x gravityScale; a body whose solid collider runs into another solid one stops and rests
+// on it, nothing bounces; joints only hold their values. Written for this project; not Unity's code.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,6 +13,7 @@ namespace UnityEngine
 		public float angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 		public bool fixedAngle { get; set; }
+		public float gravityScale { get; set; } = 1;
 
 		public void AddForce(Vector2 force)
 		{
@@ -111,6 +112,7 @@ namespace UnityEngine
 
 	static class Physics2DWorld
 	{
+		static readonly Vector2 gravity = new Vector2(0, -9.81f);
 		static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 
 		internal static void reset()
@@ -143,12 +145,27 @@ namespace UnityEngine
 			return !c.destroyed && c.enabled && c.go.activeInHierarchy;
 		}
 
+		static bool falls(Rigidbody2D rb)
+		{
+			return rb != null && !rb.isKinematic && rb.gravityScale != 0;
+		}
+
+		// a body whose own solid collider touches a solid collider that does not fall rests on it
+		static bool resting(GameObject go)
+		{
+			return touching.Any(p => !p.Key.isTrigger && !p.Value.isTrigger
+				&& (p.Key.go == go && !falls(body(p.Value.transform)) || p.Value.go == go && !falls(body(p.Key.transform))));
+		}
+
 		internal static void step()
 		{
 			GameObject[] scene = EngineLoop.sceneObjects();
 			foreach (GameObject go in scene) {
 				Rigidbody2D rb = go.GetComponent<Rigidbody2D>();
 				if (rb != null && !rb.isKinematic && go.activeInHierarchy) {
+					if (falls(rb) && !resting(go)) {
+						rb.velocity = rb.velocity + gravity * rb.gravityScale * Time.fixedDeltaTime;
+					}
 					go.transform.position = go.transform.position + (Vector3)(rb.velocity * Time.fixedDeltaTime);
 				}
 			}

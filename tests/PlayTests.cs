@@ -98,6 +98,27 @@ public class PlayTests
 		g.run("release F", "click MidStagePanel.continuePressed").until(() => Game.find<Tank>() != null);
 		Game.find<PlayerMovement>().godMode = true;
 		g.until(() => Game.find<TankBullet>() != null);
+		Transform tank = Game.find<Tank>().transform, bullet = Game.find<TankBullet>().transform;
+		float gap = tank.position.x - bullet.position.x;
+		g.frames(5);
+		Assert.True(tank.position.x - bullet.position.x > gap + 0.3f);
+	}
+
+	[Fact]
+	public void aMeteorFallsIntoViewAndThreeUpwardShotsDestroyItForAHundred()
+	{
+		Game g = Game.start(Prefs.file("SavedLives=4", "SavedStage=3", "SavedLevel=B"));
+		g.run("click MainMenu.resumeClick", "frames 20", "press RightArrow", "frames 7", "release RightArrow", "press F");
+		g.until(() => Game.find<Meteor>() != null);
+		Transform meteor = Game.find<Meteor>().transform;
+		Assert.True(meteor.position.y > ScreenUtil.getTopScreenPointY());
+		g.frames(15);
+		Assert.True(meteor.renderer.isVisible);
+		g.until(() => ScoreManager.getInstance().score == 100, 100).frames(1);
+		List<AudioClip> sounds = Game.find<SoundPlayer>().audio.oneShots;
+		Assert.Equal(2, sounds.Count(c => c == SoundPlayer.getInstance().hitMeteorClip));
+		Assert.Contains(SoundPlayer.getInstance().meteorDestroyClip, sounds);
+		Assert.False(LifeManager.getInstance().dead);
 	}
 
 	[Fact]
