@@ -1,8 +1,10 @@
 // The example host plays Unity's part: it registers the scenes in build order, loads StartScene,
 // runs the frame loop and feeds in a player's input, one command a line. After every frame it
-// writes the scenes that were loaded and the UI texts that appeared or changed.
+// writes the scenes that were loaded and the UI texts that appeared or changed; `show` writes what
+// the game view holds.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,6 +17,8 @@ public class Host
 	Dictionary<Text, string> shown = new Dictionary<Text, string>();
 	int scenesReported;
 	int frame;
+	AudioSource soundsFrom;
+	int soundsShown;
 
 	public Host(TextWriter output, string prefsPath)
 	{
@@ -55,6 +59,9 @@ public class Host
 			break;
 		case "toggle":
 			toggle(words[1]);
+			break;
+		case "show":
+			show();
 			break;
 		default:
 			output.WriteLine("unknown command: " + words[0]);
@@ -113,6 +120,31 @@ public class Host
 			m.Invoke(target, args);
 		} catch (TargetInvocationException e) {
 			System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
+	}
+
+	// the visible sprites by name and position, the sounds played since the last show, the music playing
+	void show()
+	{
+		foreach (Renderer r in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)).Cast<Renderer>().Where(r => r.isVisible)
+			.OrderBy(r => r.name, StringComparer.Ordinal).ThenBy(r => r.transform.position.x).ThenBy(r => r.transform.position.y)) {
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} ({1:0.00}, {2:0.00})", r.name, r.transform.position.x, r.transform.position.y));
+		}
+		SoundPlayer sound = (SoundPlayer)UnityEngine.Object.FindObjectOfType(typeof(SoundPlayer));
+		if (sound != null && sound.audio != soundsFrom) {
+			soundsFrom = sound.audio;
+			soundsShown = 0;
+		}
+		if (soundsFrom != null && soundsShown < soundsFrom.oneShots.Count) {
+			output.WriteLine("  sounds: " + string.Join(", ", soundsFrom.oneShots.Skip(soundsShown).Select(c => c.name)));
+			soundsShown = soundsFrom.oneShots.Count;
+		}
+		MusicPlayer music = (MusicPlayer)UnityEngine.Object.FindObjectOfType(typeof(MusicPlayer));
+		MainMenu menu = (MainMenu)UnityEngine.Object.FindObjectOfType(typeof(MainMenu));
+		foreach (AudioSource playing in new AudioSource[] { music == null ? null : music.audio, menu == null ? null : menu.mainMenuMusic }) {
+			if (playing != null && playing.isPlaying) {
+				output.WriteLine("  music: " + playing.clip.name);
+			}
 		}
 	}
 
