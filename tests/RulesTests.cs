@@ -2,6 +2,7 @@
 // lives, score, UFO waves and the level files as LevelManager reads them.
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using AssemblyCSharp;
@@ -218,6 +219,16 @@ public class RulesTests : INotificationObserver
 		Assert.Equal(12, ufo.timeUntilDone);
 		Assert.Equal(18, stages[0][0].minNumTiles);
 		Assert.Equal(0, stages[0][5].minNumTiles);
+
+		// a device whose locale writes decimals with a comma still reads the files' decimal points
+		CultureInfo locale = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			Level level = (Level)typeof(Levels).GetMethod("parseLetterGroup", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "A\n1 rock 0 0.5\n2 mine 1.5\n3 tutorial 0 0.25\n4 ufo 0 0 0.75" });
+			Assert.Equal(new[] { 0.5f, 1.5f, 0.25f, 0.75f }, new[] { level.RockLocations, level.MineLocations, level.TutorialLocations, level.UfoLocations }.Select(l => l[0].deltaX));
+		} finally {
+			CultureInfo.CurrentCulture = locale;
+		}
 	}
 
 	[Fact]

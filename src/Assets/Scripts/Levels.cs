@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -155,7 +156,7 @@ namespace AssemblyCSharp
 							} else if (type.Equals("mine")) {
 								float fuseTime = 0;
 								if (lineComponents.Length > 2) {
-									fuseTime = float.Parse(lineComponents[2]);
+									fuseTime = float.Parse(lineComponents[2], CultureInfo.InvariantCulture);
 								}
 								l.MineLocations.Add(new ItemLocation(time, -1, fuseTime));
 							} else if (type.Equals("tank")) {
@@ -187,7 +188,7 @@ namespace AssemblyCSharp
 								}
 
 								if (lineComponents.Length > 3) {
-									scale = float.Parse(lineComponents[3]);
+									scale = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
 								}
 								
 								l.TutorialLocations.Add(new TutorialLocation(time, yOffset, scale));
@@ -198,7 +199,7 @@ namespace AssemblyCSharp
 								}
 								float scale = 0;
 								if (lineComponents.Length > 3) {
-									scale = float.Parse(lineComponents[3]);
+									scale = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
 								}
 								l.RockLocations.Add(new ItemLocation(time, xOffset, scale));
 							} else if (type.Equals("ufo")) {
@@ -208,7 +209,7 @@ namespace AssemblyCSharp
 								UFOMovementPattern[] pattern = (allPatterns.Count > movementIndex ? allPatterns[movementIndex] : allPatterns[0]);
 								float scale = 0;
 								if (lineComponents.Length > 4) {
-									scale = float.Parse(lineComponents[4]);
+									scale = float.Parse(lineComponents[4], CultureInfo.InvariantCulture);
 								}
 								int numBullets = 3;
 								if (lineComponents.Length > 5) {
