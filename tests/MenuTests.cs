@@ -92,12 +92,15 @@ public class MenuTests
 	[Fact]
 	public void creditsShowTheHighScoreAndFurthestLevel()
 	{
-		Game g = Game.start(Prefs.file("HighScore=340", "HighStage=2", "HighLevel=C")).run("click MainMenu.creditsClick");
+		Game g = Game.start(Prefs.file("HighScore=340", "HighStage=2", "HighLevel=C", "DisableMusic=1", "DisableSound=1")).run("click MainMenu.creditsClick");
 		Assert.Contains("HighScore: High Score: 340", g.text);
 		Assert.Contains("HighLevel: Furthest Level: 2-C", g.text);
 		g.run("click MainMenu.doneClick");
 		Assert.True(Game.find<MainMenu>().mainButtonsContainer.activeSelf);
 		Assert.False(Game.find<MainMenu>().creditsContainer.activeSelf);
+		// the options were never opened, so the saved ones stay
+		Assert.Equal(1, PlayerPrefs.GetInt(Constants.PREF_DISABLE_MUSIC));
+		Assert.Equal(1, PlayerPrefs.GetInt(Constants.PREF_DISABLE_SOUND));
 	}
 
 	[Fact]

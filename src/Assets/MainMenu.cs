@@ -257,7 +257,9 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 			this.setLevelSelectionContainerVisible(true);
 		} else {
 			this.setCreditsVisible(false);
-			this.setOptionsVisible(false);
+			if(this.optionsContainer.activeSelf) {
+				this.setOptionsVisible(false);
+			}
 			this.setLevelSelectionContainerVisible(false);
 			this.setMainMenuButtonsVisible(true);
 		}
