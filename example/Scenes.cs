@@ -418,7 +418,7 @@ public static class Scenes
 			holes[i].AddComponent<EdgeCollider2D>().points = new Vector2[] { new Vector2(-0.64f, 2.01f), new Vector2(-0.35f, 2.01f) };
 			box(holes[i], 0.7f, 4.66f);
 			GameObject edge = make("HoleEdge", holes[i]);
-			edge.AddComponent<EdgeCollider2D>().points = new Vector2[] { new Vector2(-0.35f, 2.01f), new Vector2(-0.35f, 0), new Vector2(0.35f, 0), new Vector2(0.35f, 2.01f) };
+			edge.AddComponent<EdgeCollider2D>().points = new Vector2[] { new Vector2(-0.35f, 2.01f), new Vector2(-0.35f, 0), new Vector2(0.35f, 0), new Vector2(0.35f, 2.01f), new Vector2(0.64f, 2.01f) };
 			EngineLoop.MarkAsPrefab(holes[i]);
 		}
 
