@@ -19,6 +19,7 @@ public class Host
 	int frame;
 	AudioSource soundsFrom;
 	int soundsShown;
+	bool quitReported;
 
 	public Host(TextWriter output, string prefsPath)
 	{
@@ -155,7 +156,8 @@ public class Host
 			frame++;
 			report();
 		}
-		if (quit) {
+		if (quit && !quitReported) {
+			quitReported = true;
 			output.WriteLine("[frame " + frame + "] quit");
 		}
 	}
