@@ -232,8 +232,8 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 	
 	//Use this method if you have something you'd like to wait for sound effects on
 	IEnumerator resumeClickImpl() {
-		this.coroutine = false;
 		yield return new WaitForSeconds(BUTTON_SOUND_LENGTH);
+		this.coroutine = false;
 		if(Pauser.getInstance().isGamePaused()) {
 			this.destroyMenu();
 			Pauser.getInstance().resumeGame();
@@ -301,8 +301,8 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 	}
 	
 	IEnumerator startNewGameAtLevelImpl(int levelNum) {
-		this.coroutine = false;
 		yield return new WaitForSeconds(BUTTON_SOUND_LENGTH);
+		this.coroutine = false;
 		Pauser.getInstance().beginNewGameAtLevel(levelNum);
 	}
 	
@@ -315,8 +315,8 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 	}
 	
 	IEnumerator startNewGameAtLevelAndLetterImpl( int levelNum, string letter) {
-		this.coroutine = false;
 		yield return new WaitForSeconds(BUTTON_SOUND_LENGTH);
+		this.coroutine = false;
 		Pauser.getInstance().beginNewGameAtLevel(levelNum, letter);
 	}
 
