@@ -267,7 +267,7 @@ namespace AssemblyCSharp
 			if (curStage > savedHighStage) {
 				savedHighStage = curStage;
 				savedHighLevel = curLevel.name;
-			} else if (curStage == savedHighStage) {
+			} else if (curStage == savedHighStage && string.CompareOrdinal(curLevel.name, savedHighLevel) > 0) {
 				savedHighLevel = curLevel.name;
 			}
 
