@@ -90,6 +90,7 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 			Vector2 checkBoxPt = checkBoxContainerRect.anchoredPosition;
 			checkBoxPt.y -= 10;
 			checkBoxContainerRect.sizeDelta = new Vector2(checkBoxContainerRect.rect.width, checkBoxContainerRect.rect.height - 60);
+			checkBoxContainerRect.anchoredPosition = checkBoxPt;
 			checkBoxPt = this.controlsContainer.transform.GetComponent<RectTransform>().anchoredPosition;
 			checkBoxPt.y += 20;
 			this.controlsContainer.transform.GetComponent<RectTransform>().anchoredPosition = checkBoxPt;
