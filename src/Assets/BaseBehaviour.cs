@@ -50,6 +50,7 @@ public abstract class BaseBehaviour : MonoBehaviour {
 		}
 		
 		if (needsDestroy) {
+			needsDestroy = false;
 			beforeDestroy ();
 			destroy (animateDestroy);
 			return;
