@@ -58,7 +58,8 @@ public class Boulder : PooledBehaviour
 				
 				GameObjectUtil.insantiateSinglePlayParticleObj (explodeHitPrefab, where, true);
 				SoundPlayer.getInstance().playHitBoulder();
-			} else {
+			} else if (numHits == MAX_HITS - 1) {
+				numHits++;
 				ScoreManager.getInstance ().addToScore (100);
 				
 				destroyOnNextUpdate (true);

@@ -43,7 +43,8 @@ public class Meteor : PooledBehaviour {
 					GameObjectUtil.insantiateSinglePlayParticleObj(this.explodeHitPrefab, explodePosition, this.destroyOnGround);
 					SoundPlayer.getInstance().playHitMeteor();
 				}
-			} else {
+			} else if(this.numHits == Meteor.MAX_HITS - 1) {
+				this.numHits++;
 				ScoreManager.getInstance().addToScore (100);
 				this.destroyOnNextUpdate(true);
 			}

@@ -56,7 +56,8 @@ public class Tank : PooledBehaviour
 					GameObjectUtil.insantiateSinglePlayParticleObj(explodeHitPrefab, pos, true);
 					SoundPlayer.getInstance().playHitTank();
 				}
-			} else {
+			} else if(numHits == 2) {
+				numHits++;
 				ScoreManager.getInstance().addToScore(50);
 				destroyOnNextUpdate(true);
 			}
