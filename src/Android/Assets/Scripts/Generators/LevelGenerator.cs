@@ -355,7 +355,7 @@ public class LevelGenerator : MonoBehaviour {
     
 	private void updateLevel(float xPos) {
 		levelTileCounter ++;
-		if (getNumTilesInLevel(curGeneratingLevel) < levelTileCounter) {
+		if (getNumTilesInLevel(curGeneratingLevel) <= levelTileCounter) {
 			levelTileCounter = 0;
 			Level nextLevel = LevelManager.getInstance().getNextLevel(curGeneratingLevel);
 			if (nextLevel != null) {
