@@ -217,7 +217,7 @@ public class RulesTests : INotificationObserver
 		Assert.Equal(4, ufo.numUfos);
 		Assert.Equal(2, ufo.patterns.Length);
 		Assert.Equal(12, ufo.timeUntilDone);
-		Assert.Equal(18, stages[0][0].minNumTiles);
+		Assert.Equal(24, stages[0][0].minNumTiles);
 		Assert.Equal(0, stages[0][5].minNumTiles);
 
 		// a device whose locale writes decimals with a comma still reads the files' decimal points

@@ -5,7 +5,7 @@ namespace AssemblyCSharp
 {
 	public class TutorialManager
 	{
-		private static bool DEBUG_SHOW_TUTORIAL = true;
+		private static bool DEBUG_SHOW_TUTORIAL = false;
 		private static TutorialManager instance = new TutorialManager();
 		private bool tutorialShown;
 		private string keyColor = "#F982FF";
