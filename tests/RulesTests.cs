@@ -210,7 +210,7 @@ public class RulesTests : INotificationObserver
 		Assert.False(stages[1].Last().isEndGame);
 		Assert.Equal(0, stages[0][0].PlatformLocations[0].location);
 		Assert.Equal(new[] { 0, 0, 0, 0, 1, 1 }, stages[0].Select(l => l.bgPrefabType));
-		Assert.Equal(4, stages[0][2].TutorialLocations.Concat(stages[0][1].TutorialLocations).Concat(stages[0][0].TutorialLocations).Count());
+		Assert.Equal(4, stages[0][0].TutorialLocations.Count);
 		Assert.Equal(new[] { 3 }, stages[0][3].MonsterInHoleLocations.Concat(stages[0][3].HoleLocations).Select(l => l.location).Distinct());
 		Assert.Equal(5, stages[2][2].RockLocations[0].location);
 		UFOLocation ufo = (UFOLocation)stages[2][0].UfoLocations[0];
