@@ -34,8 +34,8 @@ namespace AssemblyCSharp
 				levels.Add(loadLevel(c));
 			}
 
-			List<Level> list1 = levels[levels.Count - 1];
-			list1[list1.Count - 1].isEndGame = true;
+			List<Level> lastStage = levels[levels.Count - 1];
+			lastStage[lastStage.Count - 1].isEndGame = true;
 		}
 
 		static void processLevel(List<Level> levels) {
@@ -164,58 +164,58 @@ namespace AssemblyCSharp
 							} else if (type.Equals("car")) {
 								l.HovercarLocations.Add(new ItemLocation(time));
 							} else if (type.Equals("boulder")) {
-								int num = 0;
+								int boulderType = 0;
 								if (lineComponents.Length > 2) {
-									num = Int32.Parse(lineComponents[2]);
+									boulderType = Int32.Parse(lineComponents[2]);
 								}
-								l.BoulderLocations.Add(new ItemLocation(time, num));
+								l.BoulderLocations.Add(new ItemLocation(time, boulderType));
 							} else if (type.Equals("meteor")) {
-								int xOffset = 0;
-								int timeToFall = 5;
+								int meteorType = 0;
+								int screenLocation = 5;
 								if (lineComponents.Length > 2) {
-									xOffset = Int32.Parse(lineComponents[2]);
+									meteorType = Int32.Parse(lineComponents[2]);
 								}
 								if (lineComponents.Length > 3) {
-									timeToFall = Int32.Parse(lineComponents[3]);
+									screenLocation = Int32.Parse(lineComponents[3]);
 								}
-								l.MeteorLocations.Add(new MeteorLocation(time, xOffset, timeToFall));
+								l.MeteorLocations.Add(new MeteorLocation(time, meteorType, screenLocation));
 
 							} else if (type.Equals("tutorial")) {
-								int yOffset = 0;
-								float scale = 0;
+								int tutorialTextType = 0;
+								float deltaX = 0;
 								if (lineComponents.Length > 2) {
-									yOffset = Int32.Parse(lineComponents[2]);
+									tutorialTextType = Int32.Parse(lineComponents[2]);
 								}
 
 								if (lineComponents.Length > 3) {
-									scale = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
+									deltaX = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
 								}
 								
-								l.TutorialLocations.Add(new TutorialLocation(time, yOffset, scale));
+								l.TutorialLocations.Add(new TutorialLocation(time, tutorialTextType, deltaX));
 							} else if (type.Equals("rock")) {
-								int xOffset = 0;
+								int rockType = 0;
 								if (lineComponents.Length > 2) {
-									xOffset = Int32.Parse(lineComponents[2]);
+									rockType = Int32.Parse(lineComponents[2]);
 								}
-								float scale = 0;
+								float deltaX = 0;
 								if (lineComponents.Length > 3) {
-									scale = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
+									deltaX = float.Parse(lineComponents[3], CultureInfo.InvariantCulture);
 								}
-								l.RockLocations.Add(new ItemLocation(time, xOffset, scale));
+								l.RockLocations.Add(new ItemLocation(time, rockType, deltaX));
 							} else if (type.Equals("ufo")) {
 								int goLeft = Int32.Parse(lineComponents[2]);
 								int movementIndex = Int32.Parse(lineComponents[3]);
 								List<UFOMovementPattern[]> allPatterns = UFOMovementPattern.getAllPatterns();
 								UFOMovementPattern[] pattern = (allPatterns.Count > movementIndex ? allPatterns[movementIndex] : allPatterns[0]);
-								float scale = 0;
+								float deltaX = 0;
 								if (lineComponents.Length > 4) {
-									scale = float.Parse(lineComponents[4], CultureInfo.InvariantCulture);
+									deltaX = float.Parse(lineComponents[4], CultureInfo.InvariantCulture);
 								}
-								int numBullets = 3;
+								int numUfos = 3;
 								if (lineComponents.Length > 5) {
-									numBullets = Int32.Parse(lineComponents[5]);
+									numUfos = Int32.Parse(lineComponents[5]);
 								}
-								l.UfoLocations.Add(new UFOLocation(time, goLeft, numBullets, pattern, scale));
+								l.UfoLocations.Add(new UFOLocation(time, goLeft, numUfos, pattern, deltaX));
 							}
 						}
 					}
