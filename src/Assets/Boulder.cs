@@ -56,7 +56,7 @@ public class Boulder : PooledBehaviour
 				Vector3 where = c.gameObject.transform.position;
 				where.x -= explodeHitOffset;
 				
-				GameObjectUtil.insantiateSinglePlayParticleObj (explodeHitPrefab, where, true);
+				GameObjectUtil.instantiateSinglePlayParticleObj (explodeHitPrefab, where, true);
 				SoundPlayer.getInstance().playHitBoulder();
 			} else if (numHits == MAX_HITS - 1) {
 				numHits++;

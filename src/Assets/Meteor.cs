@@ -40,7 +40,7 @@ public class Meteor : PooledBehaviour {
 						float moveMeteor = this.gameObject.rigidbody2D.velocity.y * Time.fixedDeltaTime;
 						explodePosition.y += 3 * moveMeteor;
 					}
-					GameObjectUtil.insantiateSinglePlayParticleObj(this.explodeHitPrefab, explodePosition, this.destroyOnGround);
+					GameObjectUtil.instantiateSinglePlayParticleObj(this.explodeHitPrefab, explodePosition, this.destroyOnGround);
 					SoundPlayer.getInstance().playHitMeteor();
 				}
 			} else if(this.numHits == Meteor.MAX_HITS - 1) {

@@ -113,8 +113,8 @@ public class PlayerShoot : MonoBehaviour {
 			Vector3 bulletPos = new Vector3(playerPos.x - 0.35f, 
 			                                playerPos.y + carHeight/2, 0);
 
-			GameObject vertakenObj = AssemblyCSharp.ObjectPools.getPool(AssemblyCSharp.ObjectPools.VERT_BULLET).takeObject(bulletPos);
-			if(vertakenObj == null)
+			GameObject vertTakenObj = AssemblyCSharp.ObjectPools.getPool(AssemblyCSharp.ObjectPools.VERT_BULLET).takeObject(bulletPos);
+			if(vertTakenObj == null)
 				Instantiate(verticalBulletPrefab, bulletPos, Quaternion.identity);
 		}
 

@@ -53,7 +53,7 @@ public class Tank : PooledBehaviour
 				if(explodeHitPrefab != null) {
 					Vector3 pos = collider.gameObject.transform.position;
 					pos.x += 0.12f;
-					GameObjectUtil.insantiateSinglePlayParticleObj(explodeHitPrefab, pos, true);
+					GameObjectUtil.instantiateSinglePlayParticleObj(explodeHitPrefab, pos, true);
 					SoundPlayer.getInstance().playHitTank();
 				}
 			} else if(numHits == 2) {

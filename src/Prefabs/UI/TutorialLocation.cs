@@ -4,12 +4,12 @@ namespace AssemblyCSharp
 {
 	public class TutorialLocation : ItemLocation
 	{
-		public TutorialManager.TutorialTextType tutoralTextType;
+		public TutorialManager.TutorialTextType tutorialTextType;
 		
 		public TutorialLocation (int location, int tutorialTextType, float deltaX)
 			: base(location)
 		{	
-			this.tutoralTextType = (TutorialManager.TutorialTextType)tutorialTextType;
+			this.tutorialTextType = (TutorialManager.TutorialTextType)tutorialTextType;
 			this.deltaX = deltaX;
 		}
 	}

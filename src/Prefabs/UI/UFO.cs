@@ -95,7 +95,7 @@ public class UFO : PooledBehaviour
 	{
 		if (bulletHitPos != Vector3.zero) {
 			if (explodeHitPrefab != null) {
-				GameObjectUtil.insantiateSinglePlayParticleObj(explodeHitPrefab, bulletHitPos, false);
+				GameObjectUtil.instantiateSinglePlayParticleObj(explodeHitPrefab, bulletHitPos, false);
 			}
 			bulletHitPos = Vector3.zero;
 		}

@@ -110,8 +110,8 @@ public class UFOBulletHoleCreator : UFOBullet
 		LevelGenerator g = getLevelGenerator();
 		if (g.showHoleForGroundObjIfPossible(groundHitGameObj)) {
 			position.y -= 0.1f;
-			GameObjectUtil.insantiateSinglePlayParticleObj(explodePrefab, position, true);
-			GameObjectUtil.insantiateSinglePlayParticleObj(dirtPrefab, position, true);
+			GameObjectUtil.instantiateSinglePlayParticleObj(explodePrefab, position, true);
+			GameObjectUtil.instantiateSinglePlayParticleObj(dirtPrefab, position, true);
 			SoundPlayer.getInstance().playGroundHoleExplode();
 			
 			destroy (false);

@@ -41,9 +41,9 @@ namespace AssemblyCSharp
 			return groundParent;
 		}
 
-		// insantiates particle and sets its parent object to be the top-level ground.
+		// instantiates particle and sets its parent object to be the top-level ground.
 		// so that when the ground moves, it stays in place.
-		private static GameObject insantiateParticleOnGround(GameObject obj, Vector3 pos) {
+		private static GameObject instantiateParticleOnGround(GameObject obj, Vector3 pos) {
 			GameObject instantiatedObj = instantiateParticle(obj, pos);
 			
 			GameObject groundParent = getGroundParent();
@@ -54,15 +54,15 @@ namespace AssemblyCSharp
 
 		// the main method to use. onGround should be true, if the generated particle system
 		// will be moving as the ground moves
-		public static GameObject insantiateSinglePlayParticleObj(GameObject obj, Vector3 pos, bool onGround) {
-			return GameObjectUtil.insantiateSinglePlayParticleObj(obj, pos, onGround, "Ground");
+		public static GameObject instantiateSinglePlayParticleObj(GameObject obj, Vector3 pos, bool onGround) {
+			return GameObjectUtil.instantiateSinglePlayParticleObj(obj, pos, onGround, "Ground");
 		}
 
-		public static GameObject insantiateSinglePlayParticleObj(GameObject obj, Vector3 pos, bool onGround, string sortingLayer) {
+		public static GameObject instantiateSinglePlayParticleObj(GameObject obj, Vector3 pos, bool onGround, string sortingLayer) {
 			GameObject instantiatedObj;
 
 			if (onGround) {
-				instantiatedObj = insantiateParticleOnGround(obj, pos);
+				instantiatedObj = instantiateParticleOnGround(obj, pos);
 			}
 			else {
 				instantiatedObj = instantiateParticle(obj, pos);
@@ -79,8 +79,8 @@ namespace AssemblyCSharp
 		// this is usually because you want the object move fine, you just don't 
 		// want to use multiples of this method. the caller doesn't know about the parent
 		// which is being moved.
-		public static GameObject insantiateSinglePlayParticleObj(GameObject obj, Vector3 pos) {
-			return insantiateSinglePlayParticleObj(obj, pos, true);
+		public static GameObject instantiateSinglePlayParticleObj(GameObject obj, Vector3 pos) {
+			return instantiateSinglePlayParticleObj(obj, pos, true);
 		}
 		
 		// this second argument onGround indicates whether the particle should
@@ -93,7 +93,7 @@ namespace AssemblyCSharp
 		// overload with sortingLayer
 		public static void instantiateSinglePlayParticleObjs(GameObject[] objs, Vector3 pos, bool onGround, string sortingLayer) {
 		    foreach (GameObject obj in objs) {
-				GameObjectUtil.insantiateSinglePlayParticleObj(obj, pos, onGround, sortingLayer);
+				GameObjectUtil.instantiateSinglePlayParticleObj(obj, pos, onGround, sortingLayer);
 		    }
 		}
 

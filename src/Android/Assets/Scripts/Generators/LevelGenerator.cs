@@ -350,7 +350,7 @@ public class LevelGenerator : MonoBehaviour {
         
         TutorialTrigger instanceScript = (TutorialTrigger) objInstance.GetComponent<TutorialTrigger>();
         TutorialLocation tutLoc = (TutorialLocation) loc;
-        instanceScript.tutorialTextType = tutLoc.tutoralTextType;
+        instanceScript.tutorialTextType = tutLoc.tutorialTextType;
 	}
     
 	private void updateLevel(float xPos) {
