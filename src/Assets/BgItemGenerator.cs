@@ -161,14 +161,14 @@ namespace AssemblyCSharp
 		private GameObject constructBgGameObj (float x, int prefabIdx, bool hole) { 
 			GameObject prefab = prefabs[prefabIdx];
 			Vector3 position = new Vector3 (x, startY, parentGameObject.transform.position.z);
-			GameObject myCharacter = (GameObject) Object.Instantiate (prefab, position, Quaternion.identity);
-			myCharacter.transform.parent = parentGameObject.transform;
+			GameObject bgGameObj = (GameObject) Object.Instantiate (prefab, position, Quaternion.identity);
+			bgGameObj.transform.parent = parentGameObject.transform;
 			
 			if (score > 0) {
-				GameObjectUtil.constructScoreTrigger (myCharacter, scoreTriggerPrefab, score);
+				GameObjectUtil.constructScoreTrigger (bgGameObj, scoreTriggerPrefab, score);
 			}
 			
-			return myCharacter;
+			return bgGameObj;
 		}
 	}
 }

@@ -79,9 +79,9 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 		if(!this.showQuitButton()) {
 			this.quitButton.SetActive(false);
 			this.controlsContainer.SetActive(false);
-			Vector2 notLastPos = this.controlsCheckboxContainer.transform.GetComponent<RectTransform>().anchoredPosition;
-			notLastPos.y -= 40;
-			this.controlsCheckboxContainer.transform.GetComponent<RectTransform>().anchoredPosition = notLastPos;
+			Vector2 checkboxContainerPos = this.controlsCheckboxContainer.transform.GetComponent<RectTransform>().anchoredPosition;
+			checkboxContainerPos.y -= 40;
+			this.controlsCheckboxContainer.transform.GetComponent<RectTransform>().anchoredPosition = checkboxContainerPos;
 		}
 		
 		if(PlatformUtil.alwaysInfiniteLives()) {
@@ -105,12 +105,12 @@ public class MainMenu : MonoBehaviour, INotificationObserver {
 	}
 	
 	private void initLevelButtons() {
-		int genericVar = 1;
+		int levelCounter = 1;
 		foreach(GameObject levelButt in this.levelButtons) {
 			Button button = levelButt.GetComponent<Button>();
-			int levelNum = genericVar;
+			int levelNum = levelCounter;
 			button.onClick.AddListener(() => this.levelClicked(levelNum));
-			genericVar++;
+			levelCounter++;
 		}
 	}
 

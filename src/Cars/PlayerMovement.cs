@@ -631,10 +631,10 @@ public class PlayerMovement : MonoBehaviour, INotificationObserver
 		float holeLeft = holePos.x - (holeWidth / 2);
 		float holeRight = holePos.x + (holeWidth / 2);
 
-		float carMax = carBody.transform.position.x;
+		float carX = carBody.transform.position.x;
 		float carWidth = carBody.renderer.bounds.size.x;
-		float carLeft = carMax - (carWidth / 2);
-		float carRight = carMax + (carWidth / 2);
+		float carLeft = carX - (carWidth / 2);
+		float carRight = carX + (carWidth / 2);
 
 		if ((carLeft >= holeLeft && carRight <= holeRight) || (carLeft <= holeLeft && carRight >= holeRight))
 		{
@@ -828,10 +828,10 @@ public class PlayerMovement : MonoBehaviour, INotificationObserver
 			wheelCollider.enabled = false;
 			wheelCollider.enabled = true;
 
-			float add = 50;
+			float forceMultiplier = 50;
 
-			xForce *= add;
-			yForce *= add;
+			xForce *= forceMultiplier;
+			yForce *= forceMultiplier;
 
 			Vector2 force = new Vector2(xForce, yForce);
 			wheelRigidBody2D.AddForce(force);

@@ -102,10 +102,10 @@ public class Hovercar : BaseBehaviour {
 	void attack() {
 		Vector3 pos = transform.position;
 		
-		float xPos = this.levelGenerator.getGroundSpeed();
+		float groundSpeed = this.levelGenerator.getGroundSpeed();
 		float attackSpd = this.attackSpeed;
-		if (xPos > 4.0f) {
-			attackSpd += (xPos - 4.0f) / 30f;
+		if (groundSpeed > 4.0f) {
+			attackSpd += (groundSpeed - 4.0f) / 30f;
 		}
 		pos.x += attackSpd;
 		

@@ -289,15 +289,15 @@ public class UFO : PooledBehaviour
 		Vector3 p = gameObject.transform.position;
 		
 		SpriteRenderer spriteRenderer= gameObject.GetComponent<SpriteRenderer>();
-		float bossWidth = spriteRenderer.bounds.size.x;
-		float bossHeight = spriteRenderer.bounds.size.y;
-		Vector3 bossPosition = new Vector3(p.x - bossWidth/2, p.y - bossHeight/2, p.z);
+		float ufoWidth = spriteRenderer.bounds.size.x;
+		float ufoHeight = spriteRenderer.bounds.size.y;
+		Vector3 shootPos = new Vector3(p.x - ufoWidth/2, p.y - ufoHeight/2, p.z);
 
 		string poolKey = bulletPrefab.GetComponent<UFOBullet>().poolKey;
 		GameObjectPool pool = ObjectPools.getPool(poolKey);
-		GameObject bullet = pool.takeObject(bossPosition);
+		GameObject bullet = pool.takeObject(shootPos);
 		if (bullet == null) {
-			bullet = (GameObject)Instantiate(bulletPrefab, bossPosition, Quaternion.identity);
+			bullet = (GameObject)Instantiate(bulletPrefab, shootPos, Quaternion.identity);
 		}
 		
 		//don't do bullet holes
