@@ -139,7 +139,7 @@ namespace AssemblyCSharp
 			float speed = 0;
 			if (curBgSpeed != 0) {
 				SliderJoint2D carBodyJoint = carBody.GetComponent<SliderJoint2D>();
-				int carbodySpeedX = (int) (carBodyJoint).anchor.x;
+				int carbodySpeedX = (int) carBodyJoint.anchor.x;
 				speed = curBgSpeed - carbodySpeedX / (10F / curBgSpeed);
 			}
 			

@@ -73,7 +73,7 @@ namespace AssemblyCSharp
 			string key = this.prefsKey (c);
 			int val = PlayerPrefs.GetInt (key, -1);
 			if (val >= 0) {
-				KeyCode kc = (KeyCode) ((int) Enum.ToObject (typeof(KeyCode), val));
+				KeyCode kc = (KeyCode) val;
 				if (kc != KeyCode.None) {
 					return kc;
 				}

@@ -47,7 +47,7 @@ public class UFO : PooledBehaviour
 	
 	public override void localStart ()
 	{
-		spriteNormal = ((SpriteRenderer)(object)renderer).sprite;
+		spriteNormal = ((SpriteRenderer)renderer).sprite;
 
 		if (rotates)
 		{
@@ -106,7 +106,7 @@ public class UFO : PooledBehaviour
 			if (colorHitCounter <= 0) {
 				colorHitCounter = int.MinValue;
 				if (spriteHit != null) {
-					((SpriteRenderer)(object)renderer).sprite = spriteNormal;
+					((SpriteRenderer)renderer).sprite = spriteNormal;
 				}
 			}
 		}
@@ -327,7 +327,7 @@ public class UFO : PooledBehaviour
 				destroyOnNextUpdate(true);
 			} else {
 				if (spriteHit != null) {
-					((SpriteRenderer)(object)renderer).sprite = spriteHit;
+					((SpriteRenderer)renderer).sprite = spriteHit;
 				}
 				colorHitCounter = 4;
 				SoundPlayer.getInstance().playHitUfo();

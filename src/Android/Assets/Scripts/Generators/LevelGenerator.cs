@@ -290,7 +290,7 @@ public class LevelGenerator : MonoBehaviour {
 	}
 
 	private GameObject groundHoleObjForGroundObj(GameObject groundObj) {
-		var e = (IEnumerator<GameObject>) groundHoleGenerator.bgObjects.GetEnumerator();
+		var e = groundHoleGenerator.bgObjects.GetEnumerator();
 		foreach (GameObject targetObj in groundGenerator.bgObjects) {
 			e.MoveNext();
 			GameObject groundHoleObj = e.Current;
@@ -308,8 +308,8 @@ public class LevelGenerator : MonoBehaviour {
 	public void UfoTriggerWasInstantiated(GameObject prefab, GameObject objInstance, ItemLocation loc) {
 		objInstance.SetActive(true);
 		
-		UFOTrigger prefabScript = (UFOTrigger) prefab.GetComponent<UFOTrigger>();
-		UFOTrigger instanceScript = (UFOTrigger) objInstance.GetComponent<UFOTrigger>();
+		UFOTrigger prefabScript = prefab.GetComponent<UFOTrigger>();
+		UFOTrigger instanceScript = objInstance.GetComponent<UFOTrigger>();
 		instanceScript.ufoPrefab = prefabScript.ufoPrefab;
 		
 		UFOLocation ufoLoc = (UFOLocation) loc;
@@ -321,24 +321,24 @@ public class LevelGenerator : MonoBehaviour {
 	public void HovercarTriggerWasInstantiated(GameObject prefab, GameObject objInstance, ItemLocation loc) {
 		objInstance.SetActive(true);
 		
-		HovercarTrigger prefabScript = (HovercarTrigger) prefab.GetComponent<HovercarTrigger>();
-		HovercarTrigger instanceScript = (HovercarTrigger) objInstance.GetComponent<HovercarTrigger>();
+		HovercarTrigger prefabScript = prefab.GetComponent<HovercarTrigger>();
+		HovercarTrigger instanceScript = objInstance.GetComponent<HovercarTrigger>();
 		instanceScript.hovercarPrefab = prefabScript.hovercarPrefab;
 	}
 
 	public void BoulderTriggerWasInstantiated(GameObject prefab, GameObject objInstance, ItemLocation loc) {
 		objInstance.SetActive(true);
 		
-		BoulderTrigger prefabScript = (BoulderTrigger) prefab.GetComponent<BoulderTrigger>();
-		BoulderTrigger instanceScript = (BoulderTrigger) objInstance.GetComponent<BoulderTrigger>();
+		BoulderTrigger prefabScript = prefab.GetComponent<BoulderTrigger>();
+		BoulderTrigger instanceScript = objInstance.GetComponent<BoulderTrigger>();
 		instanceScript.boulderPrefab = prefabScript.boulderPrefab;
 	}
 
 	public void MeteorTriggerWasInstantiated(GameObject prefab, GameObject objInstance, ItemLocation loc) {
 		objInstance.SetActive(true);
 		
-		MeteorTrigger prefabScript = (MeteorTrigger) prefab.GetComponent<MeteorTrigger>();
-		MeteorTrigger instanceScript = (MeteorTrigger) objInstance.GetComponent<MeteorTrigger>();
+		MeteorTrigger prefabScript = prefab.GetComponent<MeteorTrigger>();
+		MeteorTrigger instanceScript = objInstance.GetComponent<MeteorTrigger>();
 		instanceScript.meteorPrefab = prefabScript.meteorPrefab;
 
 		MeteorLocation metLoc = (MeteorLocation) loc;
@@ -348,7 +348,7 @@ public class LevelGenerator : MonoBehaviour {
 	public void TutorialTriggerWasInstantiated(GameObject prefab, GameObject objInstance, ItemLocation loc) {
 		objInstance.SetActive(true);
         
-        TutorialTrigger instanceScript = (TutorialTrigger) objInstance.GetComponent<TutorialTrigger>();
+        TutorialTrigger instanceScript = objInstance.GetComponent<TutorialTrigger>();
         TutorialLocation tutLoc = (TutorialLocation) loc;
         instanceScript.tutorialTextType = tutLoc.tutorialTextType;
 	}
