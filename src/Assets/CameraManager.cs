@@ -9,12 +9,9 @@ public class CameraManager : MonoBehaviour {
 	// Use this for initialization
 	public void Awake () {
 
-		float screenHeight = ScreenUtil.pixelsToPoints (Screen.height);
-		float screenHeightInPoints = screenHeight;
-		float cameraSizeInPoints = (screenHeightInPoints / 2f);
-		float orthoSize = cameraSizeInPoints;
+		float screenHeightInPoints = ScreenUtil.pixelsToPoints (Screen.height);
 
-		camera.orthographicSize = orthoSize;
+		camera.orthographicSize = screenHeightInPoints / 2f;
 		
 		Application.targetFrameRate = 60;
 	}

@@ -152,8 +152,7 @@ public class ControlCustomizer : MonoBehaviour
 	private Text buttonTextForControlKey (ControlsManager.ControlKey c)
 	{	
 		Button button = this.buttonForControlKey (c);
-		Text text = button.GetComponentInChildren<Text> ();
-		return text;
+		return button.GetComponentInChildren<Text> ();
 	}
 
 	private bool mouseDown ()

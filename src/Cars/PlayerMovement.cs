@@ -469,8 +469,7 @@ public class PlayerMovement : MonoBehaviour, INotificationObserver
 	/** jump again on landing with second jump is allowed, but not on touch devices due to bounding box overlap problems. */
 	private bool supportsImmediateJumpAfterLand()
 	{
-		bool isTouchDevice = PlatformUtil.isTouchDevice();
-		return !isTouchDevice;
+		return !PlatformUtil.isTouchDevice();
 	}
 
 	private void fixedUpdateWheel(GameObject wheel, int wheelNum)

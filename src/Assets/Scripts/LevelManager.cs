@@ -286,14 +286,12 @@ namespace AssemblyCSharp
 
 
 		public string getStageAndLevelString() {
-			string str = getStageNumber() + "-" + curLevel.name;
-			return str;
+			return getStageNumber() + "-" + curLevel.name;
 		}
 
 
 		public string getHighStageAndLevelString() {
-			string str = getHighStage() + "-" + getHighLevel();
-			return str;
+			return getHighStage() + "-" + getHighLevel();
 		}
 
 

@@ -71,9 +71,7 @@ namespace AssemblyCSharp
 			if (height <= 769)
 				return 1.0f;
 
-			float scaleFactor = width / desiredWidth;
-
-			return scaleFactor;
+			return width / desiredWidth;
 		}
 
 		public static float getLogicalScreenHeightInPixels() {

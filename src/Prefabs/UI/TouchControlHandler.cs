@@ -26,9 +26,7 @@ namespace AssemblyCSharp
 							switch (touch.phase) {
 							case TouchPhase.Moved:
 							{
-								Vector2 d = touch.deltaPosition;
-								float r = ScreenUtil.pixelsToPoints(d.x);
-								return r;
+								return ScreenUtil.pixelsToPoints(touch.deltaPosition.x);
 							}
 							default:
 								return 0;

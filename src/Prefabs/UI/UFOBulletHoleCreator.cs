@@ -30,7 +30,6 @@ public class UFOBulletHoleCreator : UFOBullet
 		lastDy = 0;
 		needsShowHole = false;
 		groundHitGameObj = null;
-		resetBulletExistsOnDestroy = false;
 		
 		targetGroundObj = bulletExists ? null : getLevelGenerator().findTargetGroundObjForHole(transform.position.x);
 		if (targetGroundObj == null) {
