@@ -1,4 +1,4 @@
-// The menu jobs (J1-J9, J21), run from StartScene through the example host.
+// The menu jobs, run from StartScene through the example host.
 using System.IO;
 using AssemblyCSharp;
 using UnityEngine;

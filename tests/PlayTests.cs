@@ -1,4 +1,4 @@
-// The in-game jobs (J10-J20, J22), run from StartScene through the example host.
+// The in-game jobs, run from StartScene through the example host.
 using System.Collections.Generic;
 using System.Linq;
 using AssemblyCSharp;

@@ -1,4 +1,4 @@
-// The rules the jobs rest on: the game over panel (J14), screen and camera (J23), swipes (J24),
+// The rules the jobs rest on: the game over panel, screen and camera, swipes,
 // lives, score, UFO waves and the level files as LevelManager reads them.
 using System.Collections;
 using System.Collections.Generic;
