@@ -838,7 +838,7 @@ public class PlayerMovement : MonoBehaviour, INotificationObserver
 			i++;
 		}
 
-		GameObjectUtil.instantiateSinglePlayParticleObjs(destroyParticlePrefabs, base.transform.position, onGround, Constants.LAYER_GROUND_BEHIND);
+		GameObjectUtil.instantiateSinglePlayParticleObjs(destroyParticlePrefabs, transform.position, onGround, Constants.LAYER_GROUND_BEHIND);
 
 		SoundPlayer.getInstance().playPlayerExplode();
 
